@@ -61,6 +61,7 @@ public class Misiones_controlador : MonoBehaviour {
         if (num_lvl <= nivelActual)
         {
             GlobalVars.nivel = num_lvl;
+            GlobalVars.muestra_info = false;
             UnityManager.GetActiveUnityManager.LoadSceneMute("MenuNuevo");
         }
     }

@@ -11,8 +11,9 @@ using Xunit;
 /// The game's screens as the console player joins them: scenes from its table, taps, Escape and
 /// game time through its commands, then what the screen, GlobalVars and the preferences hold.
 /// </summary>
-public class JuegoTests
+public class JuegoTests : IDisposable
 {
+    private readonly string carpeta = Directory.CreateTempSubdirectory("prefs").FullName;
     private string ruta_prefs;
     private StringWriter salida;
 
@@ -21,7 +22,7 @@ public class JuegoTests
     /// </summary>
     private void Prepara(params string[] prefs)
     {
-        ruta_prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+        ruta_prefs = Path.Combine(carpeta, Guid.NewGuid() + ".txt");
         File.WriteAllLines(ruta_prefs, prefs);
         Environment.SetEnvironmentVariable("PLAYERPREFS", ruta_prefs);
         GlobalVars.tukElegido = 1;
@@ -36,6 +37,11 @@ public class JuegoTests
         RewardBasedVideoAd.cierra_sin_premio = false;
         salida = new StringWriter();
         Console.SetOut(salida);
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(carpeta, true);
     }
 
     private static string Abre(string escena)

@@ -66,9 +66,10 @@ public static class Reproductor
         string[] partes = linea.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (partes.Length == 0)
             return false;
-        if (partes[0] == "wait" && partes.Length == 2)
+        double segundos;
+        if (partes[0] == "wait" && partes.Length == 2 && double.TryParse(partes[1], NumberStyles.Float, CultureInfo.InvariantCulture, out segundos))
         {
-            int fotogramas = (int)Math.Round(double.Parse(partes[1], CultureInfo.InvariantCulture) / paso);
+            int fotogramas = (int)Math.Round(segundos / paso);
             for (int i = 0; i < Math.Max(1, fotogramas); i++)
                 Fotograma();
             return true;

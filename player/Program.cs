@@ -130,8 +130,11 @@ public static class Reproductor
         {
             Array lista = campo.GetValue(script) as Array;
             if (lista == null)
+            {
                 campo.SetValue(script, Crea(campo.FieldType, campo.Name));
-            for (int i = 0; lista != null && i < lista.Length; i++)
+                continue;
+            }
+            for (int i = 0; i < lista.Length; i++)
                 lista.SetValue(Crea(campo.FieldType.GetElementType(), campo.Name + "[" + i + "]"), i);
         }
         return script;

@@ -43,13 +43,13 @@ namespace GoogleMobileAds.Api
         public static bool cierra_sin_premio;
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        // Never raised here: the stand-in always fills, and no viewer leaves the game.
-#pragma warning disable CS0067
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
+        // Never raised here: the stand-in always fills, and no viewer leaves the game.
+#pragma warning disable CS0067
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 #pragma warning restore CS0067
 

@@ -247,12 +247,16 @@ public class Coche_controlador : MonoBehaviour {
     private void OnDisable(){
         
         //Hot reload del editor peta
-        //Comprobar si hay internet, sin internet no se puede desubscribir del objeto
-        if (rewardBasedVideo != null && Application.internetReachability != NetworkReachability.NotReachable)
+        //Sin internet al empezar no hay objeto; si lo hay, se desubscribe de todo, haya internet o no
+        if (rewardBasedVideo != null)
         {
             rewardBasedVideo.OnAdLoaded -= HandleRewardBasedVideoLoaded_v;
+            rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad_v;
+            rewardBasedVideo.OnAdOpening -= HandleRewardBasedVideoOpened_v;
+            rewardBasedVideo.OnAdStarted -= HandleRewardBasedVideoStarted_v;
             rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded_v;
             rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed_v;
+            rewardBasedVideo.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication_v;
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
@@ -288,6 +289,16 @@ public class JuegoTests : IDisposable
         Assert.Contains("money: \"1000\"", pantalla);
         Assert.Contains("botonera_yesno: on", pantalla);
         Assert.Equal(1000, PlayerPrefs.GetInt("moneyTotal", 0));
+
+        // A shop left, with the network and then without it, hears no later video.
+        Prepara("moneyTotal=800");
+        Abre("SeleccionCoche");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Juega("escape");
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Juega("cambia_coche", "wait 1", "ver_video");
+        Assert.Single(Regex.Matches(salida.ToString(), "Opened event"));
+        Assert.Single(Regex.Matches(salida.ToString(), "Closed event"));
     }
 
     [Fact]

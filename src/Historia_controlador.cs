@@ -58,7 +58,7 @@ public class Historia_controlador : MonoBehaviour {
         GlobalVars.tukElegido = 1;
 
 
-        AsyncOperation async = Application.LoadLevelAsync("Game");
+        Application.LoadLevelAsync("Game");
 
     }
 }

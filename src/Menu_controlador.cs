@@ -191,11 +191,11 @@ public class Menu_controlador : MonoBehaviour {
         // These missions load the night scene; all others load the regular one.
         if (GlobalVars.nivel == 2 || GlobalVars.nivel == 5 || GlobalVars.nivel == 9 || GlobalVars.nivel == 11 || GlobalVars.nivel == 14 || GlobalVars.nivel == 15)
         {
-            AsyncOperation async = Application.LoadLevelAsync("Game_Noche");
+            Application.LoadLevelAsync("Game_Noche");
         }
         else
         {
-            AsyncOperation async = Application.LoadLevelAsync("Game");
+            Application.LoadLevelAsync("Game");
         }
         
     }

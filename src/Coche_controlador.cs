@@ -694,7 +694,7 @@ public class Coche_controlador : MonoBehaviour {
         PlayerPrefs.SetInt("moneyTotal", moneyActual);
         // Writes the unlock flag and the new total to disk together.
         PlayerPrefs.Save();
-        money.text = string.Empty + moneyActual;
+        money.text = moneyActual.ToString();
 
         //carga imagen en vez de block
         cargaCoche();

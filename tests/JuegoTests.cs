@@ -66,7 +66,7 @@ public class JuegoTests : IDisposable
         return File.ReadAllText(ruta_prefs);
     }
 
-    // Job 1, with a saved 0 and a missing key.
+    // With a saved 0 and a missing key.
     [Fact]
     public void Portada_copia_los_ajustes_guardados_y_abre_el_modo()
     {
@@ -80,7 +80,6 @@ public class JuegoTests : IDisposable
         Assert.StartsWith("scene Modo\n", Juega("StartPulsado"));
     }
 
-    // Job 2
     [Fact]
     public void Modo_elige_historia_o_libre_y_escape_vuelve_a_portada()
     {
@@ -95,7 +94,7 @@ public class JuegoTests : IDisposable
         Assert.StartsWith("scene Portada\n", Juega("escape", "escape"));
     }
 
-    // Job 3: part-typed early, whole later.
+    // Part-typed early, whole later.
     [Fact]
     public void Historia_escribe_el_texto_y_go_carga_la_mision_1_con_el_coche_1()
     {
@@ -128,7 +127,6 @@ public class JuegoTests : IDisposable
         Assert.StartsWith("scene Modo\n", Juega("escape"));
     }
 
-    // Job 4
     [Fact]
     public void Menu_muestra_coche_y_mision_y_abre_cada_pantalla()
     {
@@ -163,7 +161,7 @@ public class JuegoTests : IDisposable
         Assert.Equal("scene Game_Noche\n", Reproductor.Pantalla());
     }
 
-    // Job 5: the toggle saves 1, then 0.
+    // The toggle saves 1, then 0.
     [Fact]
     public void Capa_info_se_muestra_desde_el_modo_y_no_ver_mas_se_guarda()
     {
@@ -193,7 +191,7 @@ public class JuegoTests : IDisposable
         Assert.Contains("capa_info: off", Juega("escape", "pulsaLibre", "cambia_mision", "escape"));
     }
 
-    // Job 6, with a mission beyond the reached one.
+    // With a mission beyond the reached one.
     [Fact]
     public void Misiones_muestra_las_alcanzadas_y_elige_solo_esas()
     {
@@ -209,7 +207,6 @@ public class JuegoTests : IDisposable
         Assert.StartsWith("scene MenuNuevo\n", Juega("cambia_mision", "escape"));
     }
 
-    // Job 7
     [Fact]
     public void Coche_empieza_en_el_elegido_y_done_lo_guarda()
     {
@@ -242,7 +239,7 @@ public class JuegoTests : IDisposable
         Assert.Equal(2, GlobalVars.tukElegido);
     }
 
-    // Job 8: exactly the price is enough.
+    // Exactly the price is enough.
     [Fact]
     public void Compra_desbloquea_el_coche_y_cobra_su_precio()
     {
@@ -277,7 +274,6 @@ public class JuegoTests : IDisposable
         Assert.StartsWith("scene MenuNuevo\n", Juega("escape"));
     }
 
-    // Job 9
     [Fact]
     public void Video_visto_entero_da_200_monedas_y_abre_la_compra()
     {
